@@ -213,7 +213,8 @@ public class GameManager:MonoBehaviour
 
     public bool SetUser(User newUser)
     {
-        return false;
+        this.user = newUser;
+        return true;
     }
     #endregion
     
@@ -263,7 +264,7 @@ public class GameManager:MonoBehaviour
         // The hash must be computed last, after every other key is in qs. Adding a key after this
         // line would leave it unsigned. The key string is built from the device id on both sides
         // of a fixed word.
-        qs["mh"] = Utilities.GetHash(qs,qs["udid"] + "Ludo" + qs["udid"]);
+        qs["mh"] = NetworkUtil.GetHash(qs,qs["udid"] + "Ludo" + qs["udid"]);
         
         return NetworkUtil.BuildURL(baseUrl, method,qs);
     }
@@ -274,8 +275,6 @@ public class GameManager:MonoBehaviour
         if(!String.IsNullOrEmpty(appToken)){
             qs["apptoken"] = appToken;
         }
-        // This matches BuildURL but hashes through NetworkUtil rather than Utilities. Both must
-        // produce what the server expects.
         qs["mh"] = NetworkUtil.GetHash(qs,qs["udid"] + "Ludo" + qs["udid"]);
         
         return NetworkUtil.BuildPostRequest(qs);

@@ -88,7 +88,7 @@ public abstract class Player : MonoBehaviour
     public abstract void DoAction(Message msg, object data);
     public abstract void DoWinAction(JsonData input);
 
-    public abstract void UpdateStatus(JsonData player, bool init = false);
+    public abstract void UpdateStatus(JsonData player = null, bool init = false);
     public abstract void UpdateData(JsonData player);
 
     public abstract void Reload();

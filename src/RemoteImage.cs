@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Networking;
 public class RemoteImage : MonoBehaviour{
 	public void EnableLoader(){
 		gameObject.SetActive(true);

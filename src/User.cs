@@ -83,7 +83,7 @@ public class User {
 		// Keys from the payload are merged into the existing dictionary, so keys the payload omits
 		// keep their old values. Only a null "flgs" clears them all.
 		if(data["flgs"] != null) {
-			foreach(System.Collections.DictionaryEntry d in (System.Collections.IEnumerable)data["flgs"]) {
+			foreach(System.Collections.DictionaryEntry d in (System.Collections.IDictionary)data["flgs"]) {
 				flgs[(string)d.Key] = Utilities.GetDoubleFromJsonData ((JsonData)d.Value);
 			}
 		} else {
@@ -125,27 +125,27 @@ public class User {
 		if (oldUser.chipsWon != newUser.chipsWon)
 		{
 			value = newUser.chipsWon - oldUser.chipsWon;
-			queryParam = queryParam + "&cm" + (int)Atom.StatsType.CHIPS_WON + "=" + value;
+			queryParam = queryParam + "&cm" + (int)CustomMetrics.CHIPS_WON + "=" + value;
 		}
 		if (oldUser.chipsLost != newUser.chipsLost)
 		{
 			value = newUser.chipsLost - oldUser.chipsLost;
-			queryParam = queryParam + "&cm" + (int)Atom.StatsType.CHIPS_LOST + "=" + value;
+			queryParam = queryParam + "&cm" + (int)CustomMetrics.CHIPS_LOST + "=" + value;
 		}
 		if (oldUser.gameSessions != newUser.gameSessions)
 		{
 			value = newUser.gameSessions - oldUser.gameSessions;
-			queryParam = queryParam + "&cm" + (int)Atom.StatsType.GAMES_PLAYED + "=" + value;
+			queryParam = queryParam + "&cm" + (int)CustomMetrics.GAMES_PLAYED + "=" + value;
 		}
 		if (oldUser.handsWon != newUser.handsWon)
 		{
 			value = (newUser.handsWon - oldUser.handsWon);
-			queryParam = queryParam + "&cm" + (int)Atom.StatsType.GAMES_WON + "=" + value;
+			queryParam = queryParam + "&cm" + (int)CustomMetrics.GAME_WON + "=" + value;
 		}
 		if (oldUser.HandsLost != newUser.HandsLost)
 		{
 			value =  newUser.HandsLost - oldUser.HandsLost;
-			queryParam = queryParam + "&cm" + (int)Atom.StatsType.GAMES_LOST + "=" + value;
+			queryParam = queryParam + "&cm" + (int)CustomMetrics.GAME_LOST + "=" + value;
 		}
 	}
 
