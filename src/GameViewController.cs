@@ -192,6 +192,7 @@ public class GameViewController : MonoBehaviour {
     // Use this for initialization
     void Awake()
     {
+        GameManager.Instance.SetGame(this);
         Utilities.Log("Time at game awake "+ Utilities.UnixTimeNow());
         if (GameManager.Instance.GType == "offline")
             return;
@@ -219,7 +220,7 @@ public class GameViewController : MonoBehaviour {
         }
         else
         {
-            if (gType == "offline")
+            if (GameManager.Instance.GType == "offline")
             {
                 playerMe.gameObject.SetActive(true);
                 playerMe.statusLbl.text = playerMe.Name;
@@ -910,7 +911,7 @@ public class GameViewController : MonoBehaviour {
         Resources.UnloadUnusedAssets();
 
         Dictionary<String, System.Object> data = new Dictionary<String, System.Object> ();
-        data.Add("Msg", (int)Message.MESSAGE_GAMEACTION_SWITCH);
+        data.Add("Msg", (int)Message.MESSAGE_SWITCH_TABLE);
         data.Add("Data", playerMe.uid);
         data.Add("XtraData", string.Empty);
         string strData = JsonMapper.ToJson (data);
@@ -1201,5 +1202,20 @@ public class GameViewController : MonoBehaviour {
     void OnDestroy()
     {
 
+    }
+
+    void ResetAutoPackCount()
+    {
+        autoPackCount = 0;
+    }
+
+    void ReloadGame()
+    {
+        if (GameManager.Instance.GType == "offline")
+            return;
+        foreach (Player player in players)
+        {
+            player.Reload();
+        }
     }
 }
