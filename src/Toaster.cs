@@ -50,6 +50,7 @@ public class Toaster : MonoBehaviour {
 		}
 
 		toasterVisible = false;
+		DestroyToaster();
 	}
 
 	public void DestroyToaster()
