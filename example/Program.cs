@@ -14,7 +14,7 @@ public static class Program
         if (seedAt >= 0 && seedAt + 1 < args.Length) UnityEngine.Random.InitState(int.Parse(args[seedAt + 1]));
         Scenes.Register();
         Host.LoadFirstScene("Main Menu");
-        Host.RunFrames(1);
+        Host.RunFrames(2);
         string line;
         while (!Host.QuitRequested && (line = Console.ReadLine()) != null)
         {
