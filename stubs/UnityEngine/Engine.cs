@@ -83,12 +83,11 @@ namespace UnityEngine
     public static class SleepTimeout
     {
         public const int NeverSleep = -1;
-        public const int SystemSetting = -2;
     }
 
     public static class Screen
     {
-        public static int sleepTimeout = SleepTimeout.SystemSetting;
+        public static int sleepTimeout;
     }
 
     public static class Handheld
@@ -116,7 +115,6 @@ namespace UnityEngine
     public static class PlayerPrefs
     {
         static readonly Dictionary<string, object> values = new Dictionary<string, object>();
-        public static bool HasKey(string key) { return values.ContainsKey(key); }
         public static int GetInt(string key, int defaultValue = 0) { object v; return values.TryGetValue(key, out v) && v is int i ? i : defaultValue; }
         public static void SetInt(string key, int value) { values[key] = value; }
         public static void DeleteKey(string key) { values.Remove(key); }
@@ -220,9 +218,8 @@ namespace UnityEngine
 
     public class Animation : Behaviour
     {
-        public bool isPlaying { get; private set; }
-        public bool Play() { isPlaying = true; return true; }
-        public void Stop() { isPlaying = false; }
+        public bool Play() { return true; }
+        public void Stop() { }
         public AnimationState PlayQueued(string animation) { return new AnimationState(); }
     }
 
@@ -269,7 +266,6 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction> listeners = new List<UnityAction>();
         public void AddListener(UnityAction call) { listeners.Add(call); }
-        public void RemoveAllListeners() { listeners.Clear(); }
         public void Invoke() { foreach (UnityAction a in listeners.ToList()) a(); }
     }
 }

@@ -192,8 +192,6 @@ namespace UnityEngine
         }
 
         public void StopCoroutine(string methodName) { Host.StopCoroutines(c => c.owner == this && c.methodName == methodName); }
-
-        public void StopAllCoroutines() { Host.StopCoroutines(c => c.owner == this); }
     }
 
     public class Transform : Component, IEnumerable
@@ -227,10 +225,6 @@ namespace UnityEngine
             if (worldPositionStays) position = world;
             Host.ActiveChanged(gameObject);
         }
-
-        public int childCount { get { return children.Count; } }
-
-        public Transform GetChild(int index) { return children[index]; }
 
         public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
     }
