@@ -162,7 +162,7 @@ public class LudoGameHandler : MonoBehaviour {
 		else if (current == computerSlot)
 		{
 			yield return new WaitForSeconds(COMPUTER_DELAY / 2);
-			MoveOpponent(BestMove(current, dnum).piece.pieceNumber);
+			MoveOpponent(BestMove(current, movable, dnum).piece.pieceNumber);
 		}
 		else
 		{
@@ -283,11 +283,11 @@ public class LudoGameHandler : MonoBehaviour {
 	/// The computer's move: a capture first, then finishing a piece, then leaving the yard, then
 	/// landing on a safe square, then the piece furthest on; ties go to the lower piece number.
 	/// </summary>
-	BestCombination BestMove(int slot, int dnum)
+	BestCombination BestMove(int slot, List<LudoPiece> pieces, int dnum)
 	{
 		BestCombination best = null;
 		int bestScore = -1;
-		foreach (LudoPiece piece in MovablePieces(Board(slot), dnum))
+		foreach (LudoPiece piece in pieces)
 		{
 			int target = piece.position == 0 ? 1 : piece.position + dnum;
 			int score = piece.position;

@@ -144,13 +144,14 @@ namespace UnityEngine
         public static void Frame()
         {
             WWW.WaitForPending();
-            foreach (MonoBehaviour b in Behaviours(false))
+            List<MonoBehaviour> behaviours = Behaviours(false);
+            foreach (MonoBehaviour b in behaviours)
                 if (!b.started && !b.destroyed && b.gameObject.activeInHierarchy)
                 {
                     b.started = true;
                     Call(b, "Start", null, false);
                 }
-            foreach (MonoBehaviour b in Behaviours(false))
+            foreach (MonoBehaviour b in behaviours)
                 if (b.started && b.enabled && !b.destroyed && b.gameObject.activeInHierarchy)
                     Call(b, "Update", null, false);
             foreach (Coroutine c in coroutines.ToList())
