@@ -10,6 +10,7 @@ public class Receiver : MonoBehaviour
     void ClosePopup() { received.Add("ClosePopup"); }
     void UpdateLevel() { received.Add("UpdateLevel"); }
     void UpdateLabel() { received.Add("UpdateLabel"); }
+    void OnApplicationQuit() { received.Add("OnApplicationQuit"); }
 }
 
 public class MenuTests : SceneTest
@@ -60,8 +61,11 @@ public class MenuTests : SceneTest
         Assert.True(Host.Tap("Lobby"));
         RunUntil(() => Application.loadedLevelName == "Main Menu");
         Assert.False(Host.QuitRequested);
+        Receiver listener = new GameObject("Listener").AddComponent<Receiver>();
         Host.PressKey(KeyCode.Escape);
         Assert.True(Host.QuitRequested);
+        Host.Frame();
+        Assert.Equal(new[] { "OnApplicationQuit" }, listener.received);
     }
 
     [Fact]

@@ -25,11 +25,12 @@ namespace UnityEngine
         static readonly List<AsyncOperation> sceneLoads = new List<AsyncOperation>();
         static string pendingScene;
         static int building;
+        static bool quitSent;
 
         internal static int frame;
         internal static float time;
 
-        /// <summary>Set when the game called Application.Quit.</summary>
+        /// <summary>Set when the game called Application.Quit; OnApplicationQuit goes out once, at that frame's end.</summary>
         public static bool QuitRequested { get; internal set; }
 
         /// <summary>Every error and exception the game logged, for the tests.</summary>
@@ -77,6 +78,7 @@ namespace UnityEngine
             Errors.Clear();
             pendingScene = null;
             QuitRequested = false;
+            quitSent = false;
             Application.loadedLevelName = "";
             frame = 0;
             time = 0;
@@ -158,6 +160,11 @@ namespace UnityEngine
                 if (!c.finished && Ready(c)) Step(c);
             foreach (Object o in destroyQueue.ToList()) DestroyNow(o);
             destroyQueue.Clear();
+            if (QuitRequested && !quitSent)
+            {
+                quitSent = true;
+                foreach (MonoBehaviour b in Behaviours(true)) Call(b, "OnApplicationQuit", null, false);
+            }
             keysDown.Clear();
             frame++;
             time = frame / (float)FramesPerSecond;
