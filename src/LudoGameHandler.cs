@@ -30,6 +30,7 @@ public class LudoGameHandler : MonoBehaviour {
 	List<int> seatsInPlay = new List<int>();
 	List<LudoPiece> movable = new List<LudoPiece>();
 	int current;
+	int posn;
 	int rolled;
 	int rolls;
 	int computerSlot = -1;
@@ -81,7 +82,7 @@ public class LudoGameHandler : MonoBehaviour {
 			Board(slot).gameObject.SetActive(seatsInPlay.Contains(slot));
 		}
 		Utilities.Log("Offline game for " + howManyPlayers + " players");
-		TurnChanged(0);
+		SlotTurn(0);
 	}
 
 	/// <summary>
@@ -89,6 +90,7 @@ public class LudoGameHandler : MonoBehaviour {
 	/// </summary>
 	public void SetUpBoard(int posn)
 	{
+		this.posn = posn;
 		if (sceneColors == null)
 		{
 			sceneColors = new string[4];
@@ -103,10 +105,18 @@ public class LudoGameHandler : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// That seat's dice becomes the one to tap (the computer's only shows its turn); the others'
+	/// The turn goes to the slot that server position sits in, as GameViewController seats it.
+	/// </summary>
+	public void TurnChanged(int position)
+	{
+		SlotTurn((4 - posn + position) % 4);
+	}
+
+	/// <summary>
+	/// That slot's dice becomes the one to tap (the computer's only shows its turn); the others'
 	/// are off, and so are all pieces.
 	/// </summary>
-	public void TurnChanged(int seat)
+	void SlotTurn(int seat)
 	{
 		current = seat;
 		movable.Clear();
@@ -227,7 +237,7 @@ public class LudoGameHandler : MonoBehaviour {
 			gameOver = true;
 			board.winScreen.SetActive(true);
 			Utilities.Log(board.tostring() + " wins");
-			TurnChanged(slot);
+			SlotTurn(slot);
 			yield break;
 		}
 		EndTurn();
@@ -243,11 +253,11 @@ public class LudoGameHandler : MonoBehaviour {
 			return;
 		if (Board(current).hasRolledSix)
 		{
-			TurnChanged(current);
+			SlotTurn(current);
 		}
 		else
 		{
-			TurnChanged(seatsInPlay[(seatsInPlay.IndexOf(current) + 1) % seatsInPlay.Count]);
+			SlotTurn(seatsInPlay[(seatsInPlay.IndexOf(current) + 1) % seatsInPlay.Count]);
 		}
 	}
 

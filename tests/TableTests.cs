@@ -55,12 +55,16 @@ public class TableTests : SceneTest
         Table.ResetPlayerTimer(true);
         Assert.True(Table.playerMe.playerTimer.gameObject.activeSelf);
 
+        Assert.True(Corner(0).diceIndicators[0].interactable);
         Table.DiceRoll();
         Host.Run(1);
-        Assert.Equal(1, Corner(2).diceNumbers[0].number);
+        Assert.Equal(1, Corner(0).diceNumbers[0].number);
         Table.MovePiece();
         Host.Run(1);
-        Assert.Equal(1, Corner(2).piece[0].position);
+        Assert.Equal(1, Corner(0).piece[0].position);
+        typeof(GameViewController).GetField("turnUid", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(Table, "u3");
+        Call("UpdatePlayerTurn", false);
+        Assert.Equal(new[] { false, true, false, false }, System.Array.ConvertAll(new[] { 0, 1, 2, 3 }, s => Corner(s).diceIndicators[0].interactable));
 
         Table.SendSwitchRequest();
         Assert.Null(Table.GetPlayer("u3"));
