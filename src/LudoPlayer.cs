@@ -23,7 +23,6 @@ public class LudoPlayer : MonoBehaviour {
 	public void rollDice()
 	{
 		numberRolled = Random.Range(1, 7);
-		hasRolledSix = numberRolled == 6;
 	}
 
 	/// <summary>

@@ -10,6 +10,12 @@ public class TableTests : SceneTest
         return typeof(GameViewController).GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(Table, args);
     }
 
+    static void Turn(string uid)
+    {
+        typeof(GameViewController).GetField("turnUid", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(Table, uid);
+        Call("UpdatePlayerTurn", false);
+    }
+
     static string Seat(string uid, int pos, PlayerState state)
     {
         return "{\"uid\":\"" + uid + "\",\"pos\":" + pos + ",\"ps\":" + (int)state +
@@ -47,8 +53,7 @@ public class TableTests : SceneTest
         Assert.True(Table.playerOther1.winAnimationDone);
         Table.CollectBootAmount();
 
-        typeof(GameViewController).GetField("turnUid", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(Table, "me");
-        Call("UpdatePlayerTurn", false);
+        Turn("me");
         Assert.True(Table.playerMe.playerTimer.gameObject.activeSelf);
         Table.ResetPlayerTimer(false);
         Assert.False(Table.playerMe.playerTimer.gameObject.activeSelf);
@@ -62,8 +67,7 @@ public class TableTests : SceneTest
         Table.MovePiece();
         Host.Run(1);
         Assert.Equal(1, Corner(0).piece[0].position);
-        typeof(GameViewController).GetField("turnUid", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(Table, "u3");
-        Call("UpdatePlayerTurn", false);
+        Turn("u3");
         Assert.Equal(new[] { false, true, false, false }, System.Array.ConvertAll(new[] { 0, 1, 2, 3 }, s => Corner(s).diceIndicators[0].interactable));
 
         Table.SendSwitchRequest();
