@@ -106,7 +106,8 @@ public class NetworkUtil : MonoBehaviour {
 
 	/// <summary>
 	/// Coroutine that the caller must start. Exactly one callback fires, and callback wins if both
-	/// are given. On a network error the second argument is null.
+	/// are given. On a network error, or an answer that is not JSON for jsonCallback, the first
+	/// argument is the error and the second is null.
 	/// </summary>
 	public static IEnumerator DoPostString (string url, WWWForm form, Action<string, string> callback, Action<string, JsonData> jsonCallback = null, bool compressed = true) {
 		Utilities.Log ("Doing post to " + url);
@@ -122,6 +123,7 @@ public class NetworkUtil : MonoBehaviour {
 			string str = Encoding.Default.GetString (www.bytes);
 			string stringUnzipped = string.Empty;
 			JsonData jdata = null;
+			string result = "success";
 
 			try {
 				bool isContentEncodingMatched = false;
@@ -143,16 +145,20 @@ public class NetworkUtil : MonoBehaviour {
 			} catch (Exception ex) {
 				Utilities.LogError (" exception reading www.text " + ex);
 				if (jsonCallback != null) {
-					jdata = JsonMapper.ToObject (www.text);
+					try {
+						jdata = JsonMapper.ToObject (www.text);
+					} catch (Exception parseEx) {
+						result = parseEx.Message;
+					}
 				} else {
 					stringUnzipped = www.text;
 				}
 			}
 			Utilities.Log ("Received data from post..." + str);
 			if (callback != null) {
-				callback.Invoke ("success", stringUnzipped);
+				callback.Invoke (result, stringUnzipped);
 			} else if (jsonCallback != null) {
-				jsonCallback.Invoke ("success", jdata);
+				jsonCallback.Invoke (result, jdata);
 			}
 		} else {
 			Utilities.Log ("Error in post- " + www.error);

@@ -15,6 +15,8 @@ public class GameTests : SceneTest
     {
         StartOffline(players);
         Assert.Equal(seats, Enumerable.Range(0, 4).Where(s => Corner(s).gameObject.activeSelf));
+        Assert.True(Table.playerMe.gameObject.activeSelf);
+        Assert.False(Table.playerMe.playerPic.gameObject.activeSelf);
         int turn = 0;
         while (Won() < 0 && turn < 3000)
         {

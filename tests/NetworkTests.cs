@@ -46,6 +46,13 @@ public class NetworkTests : SceneTest, IDisposable
         Assert.StartsWith("1,1000,10,20000,500,Rookie", file);
         Assert.Empty(Host.Errors);
 
+        result = null;
+        SortedDictionary<string, string> fields = new SortedDictionary<string, string> { { "uid", "u1" }, { "filename", "LevelConfig.csv" }, { "version", "1" } };
+        GameManager.Instance.StartCoroutine(NetworkUtil.DoPost("http://game-server.example:7075/getConfigFile", GameManager.Instance.BuildPostRequest(fields), (r, d) => { result = r; user = d; }));
+        RunUntil(() => result != null, 5);
+        Assert.NotEqual("success", result);
+        Assert.Null(user);
+
         SortedDictionary<string, string> forged = new SortedDictionary<string, string> { { "udid", PlatformGlobals.DeviceId }, { "guid", "u2" }, { "mh", "forged" } };
         result = null;
         GameManager.Instance.StartCoroutine(NetworkUtil.DoPost("http://game-server.example:7075/getusergamedata", NetworkUtil.BuildPostRequest(forged), (r, d) => { result = r; user = d; }));
