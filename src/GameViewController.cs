@@ -754,11 +754,12 @@ public class GameViewController : MonoBehaviour {
 
         /// <summary>
         /// ret comes straight from JsonMapper. retPatch is filled by hand with long-safe
-        /// conversions, but ret is what gets returned.
+        /// conversions and takes the FTUE fields and extra options from ret; retPatch is returned.
         /// </summary>
         public static GameTO ToObject(JsonData gameData)
         {
-            // Throws if the JSON doesn't fit GameTO's fields.
+            // Throws if the JSON doesn't fit GameTO's fields. A long is taken into a double field.
+            JsonMapper.RegisterImporter<long, double>(value => value);
             GameTO ret =  JsonMapper.ToObject<GameTO>(gameData.ToJson());
 
             GameTO retPatch = new GameTO();
@@ -775,7 +776,11 @@ public class GameViewController : MonoBehaviour {
             retPatch.state = (uint)((int)gameData["state"]);
             retPatch.cid = (string)gameData["cid"];
             retPatch.gt = (string)gameData["gt"];
-            return ret;
+            retPatch.ext = ret.ext;
+            retPatch.ftue = ret.ftue;
+            retPatch.ua = ret.ua;
+            retPatch.FtueState = ret.FtueState;
+            return retPatch;
         }
     }
 

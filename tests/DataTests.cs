@@ -54,6 +54,8 @@ public class DataTests : SceneTest
         Assert.True(me.RemoveBetAmount(250));
         Assert.Equal(750, user.ChipsCur);
         Assert.Equal("Asha", me.Name);
+        user.Deserialize(JsonMapper.ToObject(UserJson.Replace("\"cc\":1000", "\"cc\":5000000000")));
+        Assert.Equal(5000000000, user.ChipsCur);
         Assert.Empty(Host.Errors);
     }
 

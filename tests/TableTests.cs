@@ -36,6 +36,9 @@ public class TableTests : SceneTest
         Call("SetupMe", players);
         for (int i = 1; i < players.Count; i++) Call("UpdatePlayerData", players[i], false);
         Host.Frame();
+        Call("UpdateGameData", JsonMapper.ToObject("{\"gid\":\"g1\",\"ba\":100,\"bea\":0,\"mc\":0,\"tp\":5000000000,\"pot\":0,\"state\":3," +
+            "\"tbp\":0,\"trp\":3,\"cid\":\"c1\",\"gt\":\"instant\",\"players\":{\"Plrs\":[]}}"), false);
+        Assert.Equal(5000000000.0, Table.TotalPot);
 
         Assert.Equal(2, Table.playerMe.seatPos);
         Assert.Same(Table.playerOther1, Table.GetPlayer("u3"));
