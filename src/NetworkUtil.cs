@@ -268,14 +268,18 @@ public class NetworkUtil : MonoBehaviour {
 		}
 	}
 
-	public IEnumerator DownloadImage(string url) {
+	public IEnumerator DownloadImage(string url, int count = 0) {
 		if(!string.IsNullOrEmpty(url)) {
 			WWW www = new WWW (url);
 			while (!www.isDone) {
 				yield return null;
 			}
 			if(!string.IsNullOrEmpty(www.error)) {
-				StartCoroutine(DownloadImage(url));
+				count ++;
+				if(count > TEXTURE_RETRY_COUNT) {
+					yield break;
+				}
+				StartCoroutine(DownloadImage(url, count));
 			} else {
 				// The name drops the extension, so URLs sharing a last segment write to the same
 				// file.

@@ -14,10 +14,12 @@ public class NetworkTests : SceneTest, IDisposable
     const string Picture = "http://game-server.example:7075/pictures/blank.png";
     const string NotAPicture = "http://gamecontent.example/gamecontent/status.txt";
     WebApplication server;
+    int requests;
 
     void StartServer(string status = "1")
     {
         server = GameServer.Build(new[] { "--urls", "http://127.0.0.1:0", "--Status", status });
+        server.Use((context, next) => { requests++; return next(context); });
         server.StartAsync().Wait();
         Environment.SetEnvironmentVariable("http_proxy", server.Urls.First());
         NetworkUtil.textureCache.Clear();
@@ -115,6 +117,11 @@ public class NetworkTests : SceneTest, IDisposable
         Assert.Equal(NetworkUtil.TEXTURE_RETRY_COUNT + 1, log.ToString().Split('\n').Count(l => l.Contains("Loading picture from url .. " + NotAPicture)));
         Assert.False(loaded);
         Assert.Null(NetworkUtil.Instance.GetPicFromTexCache(NotAPicture));
+
+        requests = 0;
+        NetworkUtil.Instance.StartCoroutine(NetworkUtil.Instance.DownloadImage("http://game-server.example:7075/pictures/missing.png"));
+        Host.RunFrames(20);
+        Assert.Equal(NetworkUtil.TEXTURE_RETRY_COUNT + 1, requests);
     }
 
     [Theory]
