@@ -102,7 +102,7 @@ public class User {
 	}
 
 	/// <summary>
-	/// Copies identity, chips, hand counters and payer fields only. Every other field, including
+	/// Copies identity, chips, hand and session counters and payer fields only. Every other field, including
 	/// flags and timestamps, keeps its default.
 	/// </summary>
 	public User Clone() {
@@ -111,7 +111,7 @@ public class User {
 			name = this.name,lastName=this.lastName,pic=this.pic,
 			level = this.level,
 			chipsCur =this.ChipsCur, chipsLost= this.chipsLost, chipsWon=this.chipsWon,
-			handsWon=this.handsWon,handsPlayed=this.handsPlayed,
+			handsWon=this.handsWon,handsPlayed=this.handsPlayed,gameSessions=this.gameSessions,
 			biggestPotWon = this.BiggestPotWon, isPayer = this.isPayer, statsType = this.statsType };
 	}
 
@@ -164,10 +164,11 @@ public class User {
 	}
 
 	/// <summary>
-	/// Derived, not stored. Example: 10 sessions with 4 hands won gives 6.
+	/// Derived, not stored. Example: 10 sessions with 4 hands won gives 6; more hands won than
+	/// sessions gives 0.
 	/// </summary>
 	public uint HandsLost {
-		get { return gameSessions-handsWon; }
+		get { return gameSessions > handsWon ? gameSessions-handsWon : 0; }
 	}
 
 	/// <summary>

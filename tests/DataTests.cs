@@ -56,6 +56,8 @@ public class DataTests : SceneTest
         Assert.Equal("Asha", me.Name);
         user.Deserialize(JsonMapper.ToObject(UserJson.Replace("\"cc\":1000", "\"cc\":5000000000")));
         Assert.Equal(5000000000, user.ChipsCur);
+        user.Deserialize(JsonMapper.ToObject(UserJson.Replace("\"hw\":4", "\"hw\":12")));
+        Assert.Equal(0u, user.HandsLost);
         Assert.Empty(Host.Errors);
     }
 
