@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 public class LevelData
 {
@@ -10,18 +11,18 @@ public class LevelData
     public string title;
 
     /// <summary>
-    /// Expects at least six strings in a fixed order. Conversion errors and a short array throw to
-    /// the caller.
+    /// Expects at least six strings in a fixed order, amounts with a '.' decimal point whatever the
+    /// device's locale. Conversion errors and a short array throw to the caller.
     /// </summary>
     public static LevelData ToObject(string[] jsonStr)
     {
         return new LevelData()
         {
             level = Convert.ToUInt32(jsonStr[0]),
-            startingBal = Convert.ToDouble(jsonStr[1]),
-            bootAmount = Convert.ToDouble(jsonStr[2]),
-            potLimit = Convert.ToDouble(jsonStr[3]),
-            maxDailyBonus = Convert.ToDouble(jsonStr[4]),
+            startingBal = Convert.ToDouble(jsonStr[1], CultureInfo.InvariantCulture),
+            bootAmount = Convert.ToDouble(jsonStr[2], CultureInfo.InvariantCulture),
+            potLimit = Convert.ToDouble(jsonStr[3], CultureInfo.InvariantCulture),
+            maxDailyBonus = Convert.ToDouble(jsonStr[4], CultureInfo.InvariantCulture),
             title = jsonStr[5]
         };
     }

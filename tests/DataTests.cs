@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
 using LitJson;
@@ -20,6 +21,10 @@ public class DataTests : SceneTest
         Assert.Equal(3u, level.level);
         Assert.Equal(90000, level.potLimit);
         Assert.Equal("Ace", level.title);
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try { Assert.Equal(1000.5, LevelData.ToObject(new[] { "1", "1000.5", "10", "20000", "500", "Rookie" }).startingBal); }
+        finally { CultureInfo.CurrentCulture = culture; }
 
         string file = Path.Combine(Path.GetTempPath(), "ludo-levels.csv");
         File.WriteAllLines(file, new[] { "1;2,,3", "" });
