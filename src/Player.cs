@@ -610,21 +610,19 @@ public class PlayerMe : Player
     }
 
     /// <summary>
-    /// The new keyword hides the base virtual method instead of overriding it. A call through a
-    /// Player reference runs the base version and gets 1.0.
+    /// Reads the clip's own state, so nothing is queued.
     /// </summary>
-    public float GetAnimationState()
+    public override float GetAnimationState()
     {
-        // PlayQueued is called a second time to read the value, which queues the clip once more.
-        if (this.gameObject.GetComponent<Animation>().PlayQueued("player_pack_to_active") != null)
-            return this.gameObject.GetComponent<Animation>().PlayQueued("player_pack_to_active").normalizedTime;
+        if (this.gameObject.GetComponent<Animation>()["player_pack_to_active"] != null)
+            return this.gameObject.GetComponent<Animation>()["player_pack_to_active"].normalizedTime;
         return 0.0f;
     }
 
-    public void FinishAnimationState()
+    public override void FinishAnimationState()
     {
-        if (this.gameObject.GetComponent<Animation>().PlayQueued("player_pack_to_active") != null)
-            this.gameObject.GetComponent<Animation>().PlayQueued("player_pack_to_active").normalizedTime = 1.0f;
+        if (this.gameObject.GetComponent<Animation>()["player_pack_to_active"] != null)
+            this.gameObject.GetComponent<Animation>()["player_pack_to_active"].normalizedTime = 1.0f;
     }
 
     public override PlayerState State

@@ -57,6 +57,7 @@ public class TableTests : SceneTest
         Table.CollectBootAmount();
 
         Turn("me");
+        Assert.Equal(1f, ((PlayerMe)Table.playerMe).GetAnimationState());
         Assert.True(Table.playerMe.playerTimer.gameObject.activeSelf);
         Table.ResetPlayerTimer(false);
         Assert.False(Table.playerMe.playerTimer.gameObject.activeSelf);

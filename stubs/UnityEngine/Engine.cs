@@ -220,7 +220,17 @@ namespace UnityEngine
     {
         public bool Play() { return true; }
         public void Stop() { }
-        public AnimationState PlayQueued(string animation) { return new AnimationState(); }
+        readonly Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
+
+        /// <summary>The clip's own state; the scenes here attach no real clips, so any name has one.</summary>
+        public AnimationState this[string name]
+        {
+            get
+            {
+                if (!states.ContainsKey(name)) states[name] = new AnimationState();
+                return states[name];
+            }
+        }
     }
 
     public class Animator : Behaviour
