@@ -560,8 +560,8 @@ public class GameViewController : MonoBehaviour {
     }
 
     /// <summary>
-    /// Lower-case name, so Unity never calls this as a lifecycle message. The real OnDestroy is
-    /// further down.
+    /// Lower-case name, so Unity never calls this as a lifecycle message. The real OnDestroy
+    /// further down calls it.
     /// </summary>
     void onDestroy()
     {
@@ -1206,7 +1206,7 @@ public class GameViewController : MonoBehaviour {
 
     void OnDestroy()
     {
-
+        onDestroy();
     }
 
     void ResetAutoPackCount()

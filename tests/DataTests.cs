@@ -170,8 +170,10 @@ public class DataTests : SceneTest
         Assert.Equal("instant", manager.GType);
         Assert.Equal("Game", Application.loadedLevelName);
         Assert.NotNull(manager.GetGame());
+        manager.isInGame = true;
         manager.BackToLobby("lost");
         Assert.Null(manager.GetGame());
+        Assert.False(manager.isInGame);
         Host.Frame();
         Assert.Equal("Main Menu", Application.loadedLevelName);
         manager.StartCoroutine(manager.PlayPrivate());
