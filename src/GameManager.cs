@@ -497,9 +497,7 @@ public class GameManager:MonoBehaviour
 	}
     
 	public void UpdateMyTurn(){
-		// This reads the cached field rather than the saved preference, so it can differ from
-		// PlayVibration until the setter has run.
-		if (playVibration){
+		if (PlayVibration){
             Handheld.Vibrate();
 		}
 		
