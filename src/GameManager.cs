@@ -560,7 +560,7 @@ public class GameManager:MonoBehaviour
                         timeout += 0.25f;
                         // After each wait the scan starts again from the top, because an earlier
                         // action may have changed state in the meantime.
-                        i = initActions.Count - 1;
+                        i = initActions.Count;
                     }
                 }
                 i--;

@@ -168,6 +168,7 @@ public class NetworkUtil : MonoBehaviour {
 				jsonCallback.Invoke (www.error, (JsonData)null);
 			}
 		}
+		www.Dispose();
 	}
 
 	//invokes client callback with jsondata

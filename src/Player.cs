@@ -133,7 +133,7 @@ public abstract class Player : MonoBehaviour
 
     /// <summary>
     /// If the banner is missing, only an error is logged and the particle timer still starts.
-    /// StopParticleAnimation later calls RemoveBanner, which does not check for null.
+    /// StopParticleAnimation later calls RemoveBanner, which skips a missing banner.
     /// </summary>
     public virtual void DoWinAnimation(uint seconds)
     {
@@ -181,7 +181,8 @@ public abstract class Player : MonoBehaviour
 
     protected virtual void RemoveBanner()
     {
-        playerBanner.gameObject.SetActive(false);
+        if (playerBanner != null)
+            playerBanner.gameObject.SetActive(false);
     }
 
     #region Logic Functions
@@ -487,7 +488,7 @@ public class PlayerMe : Player
     /// </summary>
     public override void UpdateStatus(JsonData player, bool init = false)
     {
-        PlayerState curState = State;
+        PlayerState curState = state;
         UpdateData(player);
 
         if (IsInTempState())
@@ -528,7 +529,7 @@ public class PlayerMe : Player
         // it.
         if (meUser == null)
         {
-            if (player != null && (string)player["uid"] == GameManager.Instance.GetUser().uid)
+            if (player != null && player.ContainsKey("uid") && (string)player["uid"] == GameManager.Instance.GetUser().uid)
             {
                 meUser = GameManager.Instance.GetUser();
             }
