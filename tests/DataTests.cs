@@ -161,12 +161,7 @@ public class DataTests : SceneTest
         Assert.True(manager.PlayVibration);
         Utilities.SetPreferenceAsBool("vibration", false);
         Assert.False(manager.PlayVibration);
-        TextWriter console = System.Console.Out;
-        StringWriter log = new StringWriter();
-        System.Console.SetOut(log);
-        try { manager.UpdateMyTurn(); }
-        finally { System.Console.SetOut(console); }
-        Assert.DoesNotContain("vibrates", log.ToString());
+        Assert.DoesNotContain("vibrates", Logged(manager.UpdateMyTurn));
         Assert.True(SoundManagerScript.playerAudioSource.isPlaying);
         Assert.False(manager.GetFlag("anything"));
 

@@ -101,20 +101,13 @@ public class NetworkTests : SceneTest, IDisposable
     public void NonPicturesAreRetriedUpToTheLimit()
     {
         StartServer();
-        TextWriter console = Console.Out;
-        StringWriter log = new StringWriter();
-        Console.SetOut(log);
         bool loaded = false;
-        try
+        string log = Logged(() =>
         {
             NetworkUtil.Instance.StartCoroutine(NetworkUtil.Instance.LoadPicToUITexureWC(NotAPicture, () => loaded = true));
             Host.RunFrames(20);
-        }
-        finally
-        {
-            Console.SetOut(console);
-        }
-        Assert.Equal(NetworkUtil.TEXTURE_RETRY_COUNT + 1, log.ToString().Split('\n').Count(l => l.Contains("Loading picture from url .. " + NotAPicture)));
+        });
+        Assert.Equal(NetworkUtil.TEXTURE_RETRY_COUNT + 1, log.Split('\n').Count(l => l.Contains("Loading picture from url .. " + NotAPicture)));
         Assert.False(loaded);
         Assert.Null(NetworkUtil.Instance.GetPicFromTexCache(NotAPicture));
 

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -24,6 +25,17 @@ public abstract class SceneTest
     {
         for (int i = 0; i < seconds * Host.FramesPerSecond && !done(); i++) Host.Frame();
         Assert.True(done(), "timed out");
+    }
+
+    /// <summary>What the game logs to the console while act runs.</summary>
+    protected static string Logged(Action act)
+    {
+        TextWriter console = Console.Out;
+        StringWriter log = new StringWriter();
+        Console.SetOut(log);
+        try { act(); }
+        finally { Console.SetOut(console); }
+        return log.ToString();
     }
 
     protected static GameViewController Table { get { return GameManager.Instance.GetGame(); } }
