@@ -205,7 +205,6 @@ public class GameManager:MonoBehaviour
     }
 
     #region USER
-    //shifted to game later
     public User GetUser()
     {
         return this.user;
@@ -218,7 +217,6 @@ public class GameManager:MonoBehaviour
     }
     #endregion
     
-    //refactored
     public string DeviceToken {
 		get {
 			return deviceToken;
@@ -336,9 +334,8 @@ public class GameManager:MonoBehaviour
     
     public bool isPopupActive() {
 
-        GameObject[] movingPlayer;
-        movingPlayer = GameObject.FindGameObjectsWithTag("Popup");            
-        if (movingPlayer.Length > 0)
+        GameObject[] popups = GameObject.FindGameObjectsWithTag("Popup");
+        if (popups.Length > 0)
         {
             return true;
         }
@@ -347,7 +344,7 @@ public class GameManager:MonoBehaviour
     }
 
     public int GetPlayerSeat() {
-        if (GType == "offline") {
+        if (GType == GameConstants.GAME_TYPE_OFFLINE) {
             return 0;
         } else {
             // Outside offline mode this reads from the current game, so it needs SetGame to have
@@ -360,7 +357,7 @@ public class GameManager:MonoBehaviour
     public IEnumerator PlayInstant() {
         yield return null;
         Utilities.Log("in play instant");
-        gType = "instant";
+        gType = GameConstants.GAME_TYPE_INSTANT;
         this.CGP = true;
         
         AsyncOperation async = SceneManager.LoadSceneAsync("Game");
@@ -372,7 +369,7 @@ public class GameManager:MonoBehaviour
     public IEnumerator PlayOffline() {
         yield return null;
         Utilities.Log("in play Offline");
-        gType = "offline";
+        gType = GameConstants.GAME_TYPE_OFFLINE;
 
         AsyncOperation async = SceneManager.LoadSceneAsync("Game");
         async.allowSceneActivation = true;
@@ -427,10 +424,10 @@ public class GameManager:MonoBehaviour
 
 	public void ShowLevelUpAnimation(){
 		if (playerLevelledUp)
-			StartCoroutine (ShowLevelUpAnimation2());
+			StartCoroutine (ShowLevelUpAnimationAsync());
 	}
 	
-	public IEnumerator ShowLevelUpAnimation2(){
+	public IEnumerator ShowLevelUpAnimationAsync(){
 			
 			GameObject root = GameObject.Find("Canvas");
 			GameObject prefab = Resources.Load ("effects/level_up") as GameObject;
@@ -453,13 +450,13 @@ public class GameManager:MonoBehaviour
 
     public void GeneralBroadcaster(string tagName,string methodName){
         
-        GameObject[] users = GameObject.FindGameObjectsWithTag (tagName);
+        GameObject[] listeners = GameObject.FindGameObjectsWithTag (tagName);
 
-        foreach(GameObject user in users){
-            if(user){
+        foreach(GameObject listener in listeners){
+            if(listener){
                 // DontRequireReceiver lets tagged objects that lack the method be skipped silently
                 // instead of logging an error.
-                user.gameObject.BroadcastMessage(methodName,null,SendMessageOptions.DontRequireReceiver);
+                listener.gameObject.BroadcastMessage(methodName,null,SendMessageOptions.DontRequireReceiver);
             }
         }
     }
@@ -588,15 +585,15 @@ public class GameManager:MonoBehaviour
 
     public IEnumerator FetchUserDetails(string userId, System.Action<string, JsonData> callback)
     {
-        string host = "http://game-server.example:7075/";
-        string str = "getusergamedata";
+        string host = Config.GAME_REST_ENDPOINT;
+        string method = "getusergamedata";
         SortedDictionary<string, string> dataObj = new SortedDictionary<string, string>();
         dataObj.Add ("ruid", user.uid);
         dataObj.Add ("guid", userId);
         // reduce load on SERVER
         dataObj.Add("short", "1");
         WWWForm inputData = GameManager.Instance.BuildPostRequest(dataObj);
-        return NetworkUtil.DoPost(host + str, inputData, callback, true);
+        return NetworkUtil.DoPost(host + method, inputData, callback, true);
     }
     
     public void BackToLobby(string error = "")
