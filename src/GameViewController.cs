@@ -194,7 +194,7 @@ public class GameViewController : MonoBehaviour {
     {
         GameManager.Instance.SetGame(this);
         Utilities.Log("Time at game awake "+ Utilities.UnixTimeNow());
-        if (GameManager.Instance.GType == "offline")
+        if (GameManager.Instance.GType == GameConstants.GAME_TYPE_OFFLINE)
             return;
     }
 
@@ -220,7 +220,7 @@ public class GameViewController : MonoBehaviour {
         }
         else
         {
-            if (GameManager.Instance.GType == "offline")
+            if (GameManager.Instance.GType == GameConstants.GAME_TYPE_OFFLINE)
             {
                 playerMe.gameObject.SetActive(true);
                 playerMe.statusLbl.text = playerMe.Name;
@@ -279,7 +279,7 @@ public class GameViewController : MonoBehaviour {
         // call.
         ludoHandler.MoveOpponent(pieceNumber);
 
-        ResetPlayerTimer(pieceNumber == -1 ? false : true);
+        ResetPlayerTimer(pieceNumber != -1);
     }
 
     
@@ -310,8 +310,7 @@ public class GameViewController : MonoBehaviour {
  
     public void SendDiceRollToServer(int dnum)
     {
-        string msg = string.Empty;
-        msg = Utilities.ConstructJsonMessage(Message.MESSAGE_GAMEACTION_ROLLDICE, dnum, playerMe.uid);
+        string msg = Utilities.ConstructJsonMessage(Message.MESSAGE_GAMEACTION_ROLLDICE, dnum, playerMe.uid);
         ResetPlayerTimer(true);
     }
 
@@ -321,12 +320,11 @@ public class GameViewController : MonoBehaviour {
     /// </summary>
     public void SendPieceMoveToServer(int piecenum)
     {
-        if (GameManager.Instance.GType == "offline")
+        if (GameManager.Instance.GType == GameConstants.GAME_TYPE_OFFLINE)
             return;
 
-        string msg = string.Empty;
-        msg = Utilities.ConstructJsonMessage(Message.MESSAGE_GAMEACTION_MOVEPIECE, piecenum, playerMe.uid);
-        ResetPlayerTimer(piecenum == -1?false:true);
+        string msg = Utilities.ConstructJsonMessage(Message.MESSAGE_GAMEACTION_MOVEPIECE, piecenum, playerMe.uid);
+        ResetPlayerTimer(piecenum != -1);
     }
 
     /// <summary>
@@ -452,7 +450,7 @@ public class GameViewController : MonoBehaviour {
         this.DefaultPosToPlayer[0] = playerMe;
         gameMenu.gameObject.SetActive(false);
         
-        if (state == 3)
+        if (state == (uint)GameState.GAME_STATE_PROGRESS)
         {
             string waitingMsg = "Game in progress,Please wait for the next hand!";
         }
@@ -516,7 +514,7 @@ public class GameViewController : MonoBehaviour {
     protected void ResetGame()
     {
         pot = 0.0;
-        state = 0;
+        state = (uint)GameState.GAME_STATE_NOTSTARTED;
         turnUid = String.Empty;
         curPlayer = null;
 
@@ -555,7 +553,7 @@ public class GameViewController : MonoBehaviour {
 
     void Update()
     {
-        if (GameManager.Instance.GType != "offline")
+        if (GameManager.Instance.GType != GameConstants.GAME_TYPE_OFFLINE)
             UpdateGame();
     }
 
@@ -809,7 +807,7 @@ public class GameViewController : MonoBehaviour {
         this.bootAmount = gameTO.ba;
         this.totalPot = gameTO.tp;
         this.pot = gameTO.pot;
-        this.state = (uint)gameTO.state;
+        this.state = gameTO.state;
         this.totalRealPlayers = gameTO.trp;
         this.totalBotPlayers = gameTO.tbp;
         this.totalPlayersCount = this.totalBotPlayers + this.totalRealPlayers;
@@ -845,10 +843,10 @@ public class GameViewController : MonoBehaviour {
             {
                 if (!GenericConstants.AppBackground)
                 {
-                    Player player2 = this.GetPlayer((string)player["uid"]);
-                    if (player2)
+                    Player leftPlayer = this.GetPlayer((string)player["uid"]);
+                    if (leftPlayer)
                     {
-                        player2.Reset();
+                        leftPlayer.Reset();
                     }
                 }
             }
@@ -920,7 +918,7 @@ public class GameViewController : MonoBehaviour {
         data.Add("Data", playerMe.uid);
         data.Add("XtraData", string.Empty);
         string strData = JsonMapper.ToJson (data);
-        Utilities.Log((strData).ToString());
+        Utilities.Log(strData);
 
         for (int i = 0; i < players.Count; i++)
         {
@@ -1039,9 +1037,9 @@ public class GameViewController : MonoBehaviour {
         Utilities.Log("Setup players done..");
     }
 
-    System.Collections.IEnumerator SelectSeat()
+    IEnumerator SelectSeat()
     {
-        yield return new WaitForSeconds(15.0f);
+        yield return new WaitForSeconds(GameConstants.GAME_SELECT_SEAT);
         Utilities.Log("auto selecting seat");
         // The upper bound of Range(int, int) is exclusive, so this picks seat 1, 2 or 3.
         TakeSeat(UnityEngine.Random.Range(1, 4));
@@ -1062,9 +1060,9 @@ public class GameViewController : MonoBehaviour {
             {
                 // Uses the server pos as the slot with no rotation. A pos above 3 throws
                 // KeyNotFoundException.
-                Player firstPlayer = this.DefaultPosToPlayer[(int)player["pos"]];
+                Player seatedPlayer = this.DefaultPosToPlayer[(int)player["pos"]];
 
-                firstPlayer.UpdateStatus(player);
+                seatedPlayer.UpdateStatus(player);
             }
         }
     }
@@ -1076,7 +1074,7 @@ public class GameViewController : MonoBehaviour {
 
     protected IEnumerator WinAnimation(JsonData message)
     {
-        yield return new WaitForSeconds(3.0f);
+        yield return new WaitForSeconds(GameConstants.WIN_ANIM_DELAY);
         DeclareWinner(message);
     }
 
@@ -1199,7 +1197,6 @@ public class GameViewController : MonoBehaviour {
         Player tmpPlayer = this.DefaultPosToPlayer[seatPos];
 
 		if(tmpPlayer != null && tmpPlayer != playerMe){
-			bool show_pack_window = true;
 			tmpPlayer.gameObject.SendMessage("SetAnimationDone",null,SendMessageOptions.DontRequireReceiver);
 		}
     }
@@ -1216,7 +1213,7 @@ public class GameViewController : MonoBehaviour {
 
     void ReloadGame()
     {
-        if (GameManager.Instance.GType == "offline")
+        if (GameManager.Instance.GType == GameConstants.GAME_TYPE_OFFLINE)
             return;
         foreach (Player player in players)
         {
