@@ -67,7 +67,7 @@ public abstract class Player : MonoBehaviour
         FTUE_STATE_GAME_2,
         FTUE_STATE_GAME_BIASED,
         FTUE_STATE_DONE
-    } protected FTUEState FtueSate;
+    } protected FTUEState FtueState;
 
     protected string playerStatusText = string.Empty;
 
@@ -223,7 +223,7 @@ public abstract class Player : MonoBehaviour
             pic = (string)player["pic"];
             state = (PlayerState)(int)player["ps"];
             seatPos = (int)player["pos"];
-            FtueSate = (FTUEState)(int)player["ftue"];
+            FtueState = (FTUEState)(int)player["ftue"];
         }
         catch (Exception e)
         {
@@ -435,7 +435,7 @@ public class PlayerMe : Player
 
     public override void DoAction(Message msg, object input)
     {
-        double tmp = 0.0;
+        double chipsBeforeBet = 0.0;
 
         switch (msg)
         {
@@ -443,12 +443,12 @@ public class PlayerMe : Player
             case Message.MESSAGE_GAMEACTION_ROLLDICE:
                 // This handler expects a dictionary with a bool "same". PlayerOther expects a
                 // plain bool for the same message.
-                var tmpData = (Dictionary<string, object>)input;
-                DoBetAnimation((bool)tmpData["same"]);
+                var rollData = (Dictionary<string, object>)input;
+                DoBetAnimation((bool)rollData["same"]);
                 // The amount before the bet, used as the tween start. For example, 900 chips left
                 // after a 100 bet gives 1000, which tweens down to 900.
-                tmp = meUser.ChipsCur + betAmt;
-                DoStatusAmountAnim(meUser.ChipsCur, tmp);
+                chipsBeforeBet = meUser.ChipsCur + betAmt;
+                DoStatusAmountAnim(meUser.ChipsCur, chipsBeforeBet);
 
                 break;
 
@@ -582,7 +582,7 @@ public class PlayerMe : Player
     {
         get
         {
-            return this.meUser == null ? "PLAYER 1" : Utilities.UppercaseFirst(this.meUser.name);
+            return this.meUser == null ? GameConstants.DEFAULT_NAME : Utilities.UppercaseFirst(this.meUser.name);
         }
         set
         {
@@ -770,8 +770,6 @@ public class PlayerOther : Player
 
     public override void UpdateStatus(JsonData player, bool init = false)
     {
-        PlayerState curState = state;
-
         UpdateData(player);
 
         // Data is still stored when no game is running, but the seat is not shown.
@@ -904,8 +902,8 @@ public class PlayerOther : Player
 
     public void UpdateStatusLabel()
     {
-        // A raw value of 0 is checked as well as LEFT.
-        if (state == PlayerState.PLAYER_STATE_LEFT || (int)state == 0)
+        // An unknown state is checked as well as LEFT.
+        if (state == PlayerState.PLAYER_STATE_LEFT || state == PlayerState.PLAYER_STATE_UNKNOWN)
         {
             playerStatusText = GetStatus();
         }
