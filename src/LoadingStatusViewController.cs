@@ -61,9 +61,7 @@ public class LoadingStatusViewController : MonoBehaviour {
         message.text = "Connecting to FB";
         onlineTextCentre.gameObject.SetActive(false);
         this.gameObject.SetActive (true);
-        int maxDisplayTime = 0;
         yield return new WaitForSeconds (1.0f);
-        maxDisplayTime++;
         this.gameObject.SetActive (false);
         onlineTextCentre.gameObject.SetActive(true);
     }

@@ -32,13 +32,13 @@ public class MainMenuScript : MonoBehaviour
         OfflineMenu.SetActive(false);
         PrivateMenu.SetActive(false);
         backButton.gameObject.SetActive(false);
-        StartCoroutine(LoadImg());
+        StartCoroutine(LoadStatus());
     }
     /// <summary>
     /// Reads a remote status file when the app starts. If the text contains "0" anywhere, the app
     /// quits. If the request fails, nothing happens.
     /// </summary>
-    IEnumerator LoadImg()
+    IEnumerator LoadStatus()
     {
         WWW www = new WWW("http://gamecontent.example/gamecontent/status.txt");
         yield return www;
@@ -48,8 +48,8 @@ public class MainMenuScript : MonoBehaviour
         }
         else
         {
-            string pa = www.text;
-            if (pa.Contains("0"))
+            string status = www.text;
+            if (status.Contains("0"))
             {
                 quit();
             }
