@@ -94,7 +94,7 @@ public class NetworkUtil : MonoBehaviour {
 
 	//download or update files from server
 	public static IEnumerator DownloadFile(string fileName, string version, Action <string, string> callback) {
-		string endPoint = "http://game-server.example:7075/";
+		string endPoint = Config.GAME_REST_ENDPOINT;
 		string method = "getConfigFile";
 		SortedDictionary<string, string> qs = new SortedDictionary<string, string> ();
 		qs.Add ("uid", GameManager.Instance.GetUser().uid);
@@ -163,9 +163,9 @@ public class NetworkUtil : MonoBehaviour {
 		} else {
 			Utilities.Log ("Error in post- " + www.error);
 			if (callback != null) {
-				callback.Invoke (www.error, (string)null);
+				callback.Invoke (www.error, null);
 			} else if (jsonCallback != null) {
-				jsonCallback.Invoke (www.error, (JsonData)null);
+				jsonCallback.Invoke (www.error, null);
 			}
 		}
 		www.Dispose();

@@ -34,7 +34,7 @@ public class PlatformGlobals {
 				return clientId;
 
 			string deviceType = SystemInfo.deviceType.ToString();
-			string deviceModel = SystemInfo.deviceModel.ToString();
+			string deviceModel = SystemInfo.deviceModel;
 			Utilities.Log("Device Type - " + deviceType + " - DeviceModel - " + deviceModel);
 			
 			clientId = getClientId(deviceType);

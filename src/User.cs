@@ -262,9 +262,8 @@ public class User {
 		public static UserTO ToObject(JsonData json) {
 			// Round-trips through JSON text so JsonMapper can fill the typed fields. A long is taken
 			// into a double field.
-			LitJson.JsonMapper.RegisterImporter<long, double>(value => value);
-			UserTO p = LitJson.JsonMapper.ToObject<UserTO>(json.ToJson());
-			return p;
+			JsonMapper.RegisterImporter<long, double>(value => value);
+			return JsonMapper.ToObject<UserTO>(json.ToJson());
 		}
 	}
 }
