@@ -70,7 +70,7 @@ public static class Scenes
         Toaster toaster = toast.AddComponent<Toaster>();
         toaster.content = MakeText("Toast Text", toast.transform, "");
         toaster.acceptBtn = MakeButton("Toast OK", toast.transform, null);
-        manager.toaster = (Toaster)Host.MakeAsset(toast).GetComponent<Toaster>();
+        manager.toaster = Host.MakeAsset(toast).GetComponent<Toaster>();
     }
 
     public static void BuildMainMenu()

@@ -74,7 +74,7 @@ public class DataTests : SceneTest
         user.Deserialize(JsonMapper.ToObject(UserJson.Replace("\"lu\":200", "\"lu\":150").Replace("asha", "old")));
         Assert.Equal("asha", user.name);
         user.Deserialize(JsonMapper.ToObject(UserJson.Replace("\"lu\":200", "\"lu\":0").Replace("{\"a\":1,\"rateus\":1}", "{\"b\":2}")));
-        Assert.Equal(0u, (uint)user.lastUpdated);
+        Assert.Equal(0ul, user.lastUpdated);
         Assert.Equal(new[] { "a", "rateus", "b" }, user.flgs.Keys);
         Assert.Equal(2, user.flgs["b"]);
         user.Deserialize(JsonMapper.ToObject(UserJson.Replace("{\"a\":1,\"rateus\":1}", "null")));
