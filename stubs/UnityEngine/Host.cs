@@ -213,14 +213,19 @@ namespace UnityEngine
         /// <summary>Makes a component; a type with no parameterless constructor still gets its base set up.</summary>
         internal static Component Create(Type type)
         {
-            if (type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+            if (Parameterless(type) != null)
                 return (Component)Activator.CreateInstance(type, true);
             object o = RuntimeHelpers.GetUninitializedObject(type);
             Type t = type.BaseType;
-            while (t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null)
+            while (Parameterless(t) == null)
                 t = t.BaseType;
-            t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null).Invoke(o, null);
+            Parameterless(t).Invoke(o, null);
             return (Component)o;
+        }
+
+        static ConstructorInfo Parameterless(Type type)
+        {
+            return type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
         }
 
         internal static void Awaken(Component c)
