@@ -10,6 +10,7 @@ public class DataTests : SceneTest
 {
     const string UserJson = "{\"uid\":\"u1\",\"na\":\"asha\",\"pi\":\"\",\"lvl\":3,\"cc\":1000,\"cl\":0,\"cw\":500," +
         "\"hw\":4,\"hp\":10,\"gs\":10,\"nid\":0,\"lu\":200,\"mba\":0,\"flgs\":{\"a\":1,\"rateus\":1}}";
+    const string SeatJson = "{\"uid\":\"u1\",\"php\":1,\"phw\":0,\"pcl\":0,\"pcw\":0,\"name\":\"asha\",\"pic\":\"\",\"ps\":2,\"pos\":0,\"ftue\":0}";
 
     [Fact]
     public void CsvTablesSplitAsDocumentedAndLevelRowsParse()
@@ -54,7 +55,7 @@ public class DataTests : SceneTest
         Assert.Equal("₹1000", user.GetCurChipsToAbreviatedString());
 
         PlayerMe me = new GameObject("me").AddComponent<PlayerMe>();
-        me.Init(JsonMapper.ToObject("{\"uid\":\"u1\",\"php\":1,\"phw\":0,\"pcl\":0,\"pcw\":0,\"name\":\"asha\",\"pic\":\"\",\"ps\":2,\"pos\":0,\"ftue\":0}"));
+        me.Init(JsonMapper.ToObject(SeatJson));
         Assert.True(me.HasBetAmount(250));
         Assert.True(me.RemoveBetAmount(250));
         Assert.Equal(750, user.ChipsCur);
@@ -93,7 +94,7 @@ public class DataTests : SceneTest
         Assert.Equal(100, user.chipsLost);
         GameManager.Instance.SetUser(new User { uid = "u1", ChipsCur = 50 });
         PlayerMe me = new GameObject("me").AddComponent<PlayerMe>();
-        me.Init(JsonMapper.ToObject("{\"uid\":\"u1\",\"php\":1,\"phw\":0,\"pcl\":0,\"pcw\":0,\"name\":\"a\",\"pic\":\"\",\"ps\":2,\"pos\":0,\"ftue\":0}"));
+        me.Init(JsonMapper.ToObject(SeatJson));
         Assert.False(me.HasBetAmount(-1));
         Assert.False(me.RemoveBetAmount(60));
         Assert.Equal(0, me.chipsLost);
